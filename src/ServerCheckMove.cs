@@ -1,4 +1,3 @@
-using Prototype.NetworkLobby;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Networking;
@@ -137,7 +136,7 @@ public class ServerCheckMove : NetworkBehaviour
 
         if (valid)
         {
-            CallRpcPlayerMove(playerNetworkId, cardNetworkId);
+            RpcPlayerMove(playerNetworkId, cardNetworkId);
 
             // The card must join cardsOnTable before FinishMove, which looks for a count of
             // exactly 4.
@@ -149,12 +148,12 @@ public class ServerCheckMove : NetworkBehaviour
             }
             else
             {
-                server.CallRpcSetNext(GameManager.instance.GetPlayer(playerNetworkId).nextPlayer.networkId);
+                server.RpcSetNext(GameManager.instance.GetPlayer(playerNetworkId).nextPlayer.networkId);
             }
         }
         else
         {
-            server.CallRpcSetNext(playerNetworkId);
+            server.RpcSetNext(playerNetworkId);
         }
     }
 

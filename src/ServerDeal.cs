@@ -126,13 +126,13 @@ public class ServerDeal : NetworkBehaviour
                     // connection.
                     if (item.Value.isBot)
                     {
-                        CallRpcDrawCard(card.Value.networkId, item.Key, card.Value.frontTexture.name);
+                        RpcDrawCard(card.Value.networkId, item.Key, card.Value.frontTexture.name);
                     }
                     else
                     {
                         card.Value.GetComponent<NetworkIdentity>().AssignClientAuthority(item.Value.GetComponent<NetworkIdentity>().connectionToClient);
 
-                        CallRpcDrawCard(card.Value.networkId, item.Key, card.Value.frontTexture.name);
+                        RpcDrawCard(card.Value.networkId, item.Key, card.Value.frontTexture.name);
 
                     }
 
@@ -143,10 +143,10 @@ public class ServerDeal : NetworkBehaviour
             }
         }
 
-        server.CallRpcChangeGameState(GameManager.GameState.BETTING);
+        server.RpcChangeGameState(GameManager.GameState.BETTING);
 
         // The first player in dictionary order opens the betting.
-        server.CallRpcSetNext(GameManager.instance.GetAllPlayers().ElementAt<KeyValuePair<string,Player>>(0).Value.networkId);
+        server.RpcSetNext(GameManager.instance.GetAllPlayers().ElementAt<KeyValuePair<string,Player>>(0).Value.networkId);
     }
 
     [ClientRpc]

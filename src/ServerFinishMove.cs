@@ -1,4 +1,3 @@
-using Prototype.NetworkLobby;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
@@ -103,11 +102,11 @@ public class ServerFinishMove : NetworkBehaviour
             if(c.playerNetworkId == winnerId)
             {
                 // m is -1 for the winner's card and 0 for the rest and is passed on to
-                // CallRpcDestroyCard.
+                // RpcDestroyCard.
                 m = -1;
             }
 
-            server.CallRpcDestroyCard(c.networkId,m);
+            server.RpcDestroyCard(c.networkId,m);
         }
 
         CardPlayed(string.Empty);
@@ -129,7 +128,7 @@ public class ServerFinishMove : NetworkBehaviour
         // The 2 s pause comes on top of the 1 s pause in IFinishTurn.
         yield return new WaitForSeconds(2);
 
-        server.CallRpcSetNext(nextPlayerId);
+        server.RpcSetNext(nextPlayerId);
     }
 
     public void FinishRound()
@@ -138,7 +137,7 @@ public class ServerFinishMove : NetworkBehaviour
 
         foreach(KeyValuePair<string,Player> item in GameManager.instance.GetAllPlayers())
         {
-            CallRpcPlayerPoint(item.Value.networkId, item.Value.winningTurnInRound);
+            RpcPlayerPoint(item.Value.networkId, item.Value.winningTurnInRound);
         }
 
         StartCoroutine(GameManager.instance.IShowAd());
@@ -201,10 +200,10 @@ public class ServerFinishMove : NetworkBehaviour
             GameManager.instance.betsOnTable.RemoveAt(0);
         }
 
-        server.CallRpcChangeGameState(GameManager.GameState.PLAYING);
+        server.RpcChangeGameState(GameManager.GameState.PLAYING);
 
         // The opening player moves one seat each round, going by roundsFinished % 4.
-        server.CallRpcSetNext(GameManager.instance.GetAllPlayers().ElementAt<KeyValuePair<string, Player>>(roundsFinished % 4).Value.networkId);
+        server.RpcSetNext(GameManager.instance.GetAllPlayers().ElementAt<KeyValuePair<string, Player>>(roundsFinished % 4).Value.networkId);
 
         return true;
     }
