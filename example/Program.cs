@@ -12,15 +12,15 @@ while (!Engine.quit)
 	Engine.Frame();
 	Print(scene);
 
-	string[] words = (Console.ReadLine() ?? "exit").Trim().ToLowerInvariant().Split(' ', StringSplitOptions.RemoveEmptyEntries);
-	string command = string.Join(" ", words.Take(1));
+	string line = string.Join(" ", (Console.ReadLine() ?? "exit").ToLowerInvariant().Split(' ', StringSplitOptions.RemoveEmptyEntries));
+	string[] words = line.Split(' ');
 	int number = 0;
-	bool hasNumber = words.Length == 2 && int.TryParse(words[1], out number);
-	if (command == "bet" && hasNumber)
+	bool numbered = words.Length == 2 && int.TryParse(words[1], out number);
+	if (words[0] == "bet" && numbered)
 	{
 		scene.ui.betScreenPrefab.SendMessage("Bet", number);
 	}
-	else if (command == "play" && hasNumber)
+	else if (words[0] == "play" && numbered)
 	{
 		if (number < 1 || number > scene.human.cards.Count)
 		{
@@ -34,11 +34,11 @@ while (!Engine.quit)
 			Console.WriteLine(Name(card) + " can't be played now.");
 		}
 	}
-	else if (string.Join(" ", words) == "wheel up" || string.Join(" ", words) == "wheel down")
+	else if (line == "wheel up" || line == "wheel down")
 	{
-		Input.SetAxis("Mouse ScrollWheel", words[1] == "up" ? 0.1f : -0.1f);
+		Input.SetAxis("Mouse ScrollWheel", line == "wheel up" ? 0.1f : -0.1f);
 	}
-	else if (command == "exit" && words.Length == 1)
+	else if (line == "exit")
 	{
 		scene.lobby.gameObject.SendMessage("ExitApplication");
 	}
