@@ -66,7 +66,7 @@ public class ServerDeal : NetworkBehaviour
     /// </summary>
     public List<int> Shuffle(List<int> list)
     {
-        System.Security.Cryptography.RNGCryptoServiceProvider provider = new System.Security.Cryptography.RNGCryptoServiceProvider();
+        using System.Security.Cryptography.RNGCryptoServiceProvider provider = new System.Security.Cryptography.RNGCryptoServiceProvider();
 
         int n = list.Count;
 

@@ -168,12 +168,13 @@ public class ServerFinishMove : NetworkBehaviour
 
         ScoreDetail detail = new ScoreDetail { bet = player.bet, pointGain = player.winningTurnInRound};
 
-        // Below the bet, bag is 0; otherwise, e.g. bet 3 with 5 tricks gives bag 2 and pointGain
-        // 32.
+        // Below the bet, bag is 0 and pointGain loses ten a bid trick; otherwise, e.g. bet 3 with
+        // 5 tricks gives bag 2 and pointGain 32.
         if (player.winningTurnInRound < player.bet)
         {
             detail.bag = 0;
             detail.score = 0;
+            detail.pointGain = -player.bet * 10;
         }
         else
         {

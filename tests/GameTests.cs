@@ -331,7 +331,7 @@ public class GameTests
 
 	[Theory]
 	[InlineData(5, 2, 32)] // bid made: ten a bid trick, one a bag
-	[InlineData(1, 0, 1)] // bid missed
+	[InlineData(1, 0, -30)] // bid missed: minus ten a bid trick
 	public void ARoundScoresTheBid(int tricks, int bag, int pointGain)
 	{
 		Scene scene = Started();
