@@ -74,7 +74,7 @@ public class ServerDeal : NetworkBehaviour
         {
             byte[] box = new byte[1];
             // Bytes at or above the largest multiple of n are redrawn so that % n stays unbiased,
-            // e.g. n = 52 keeps 0..203 and redraws 204..255.
+            // e.g. n = 52 keeps 0..207 and redraws 208..255.
             do provider.GetBytes(box); while (!(box[0] < n * (System.Byte.MaxValue / n)));
 
             int k = (box[0] % n);
