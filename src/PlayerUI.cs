@@ -33,22 +33,22 @@ public class PlayerUI : MonoBehaviour
 	public void UpdatePlayerInfos()
 	{
 		// For example, 2 tricks won, a bid of 3, and round gains of 40 and -10 show as "2/3 30".
-		string text = player.winningTurnInRound.ToString() + "/" + player.bet.ToString() + " " + player.scoresInGame.Sum(iten => iten.pointGain).ToString();
+		string text = player.winningTurnInRound.ToString() + "/" + player.bet.ToString() + " " + player.scoresInGame.Sum(item => item.pointGain).ToString();
 		self.text = text;
 		// Changes color when needed
 		self.color = player.GetComponent<PlayerMove>().needToMove || player.GetComponent<PlayerBet>().needToBet ? Color.green : Color.red;
 
-		text = player.nextPlayer.winningTurnInRound.ToString() + "/" + player.nextPlayer.bet.ToString() + " " + player.nextPlayer.scoresInGame.Sum(iten => iten.pointGain).ToString();
+		text = player.nextPlayer.winningTurnInRound.ToString() + "/" + player.nextPlayer.bet.ToString() + " " + player.nextPlayer.scoresInGame.Sum(item => item.pointGain).ToString();
 		right.text = text;
 		// Changes color when needed
 		right.color = player.nextPlayer.GetComponent<PlayerMove>().needToMove || player.nextPlayer.GetComponent<PlayerBet>().needToBet ? Color.green : Color.red;
 
-		text = player.nextPlayer.nextPlayer.winningTurnInRound.ToString() + "/" + player.nextPlayer.nextPlayer.bet.ToString() + " " + player.nextPlayer.nextPlayer.scoresInGame.Sum(iten => iten.pointGain).ToString();
+		text = player.nextPlayer.nextPlayer.winningTurnInRound.ToString() + "/" + player.nextPlayer.nextPlayer.bet.ToString() + " " + player.nextPlayer.nextPlayer.scoresInGame.Sum(item => item.pointGain).ToString();
 		across.text = text;
 		// Changes color when needed
 		across.color = player.nextPlayer.nextPlayer.GetComponent<PlayerMove>().needToMove || player.nextPlayer.nextPlayer.GetComponent<PlayerBet>().needToBet ? Color.green : Color.red;
 
-		text = player.nextPlayer.nextPlayer.nextPlayer.winningTurnInRound.ToString() + "/" + player.nextPlayer.nextPlayer.nextPlayer.bet.ToString() + " " + player.nextPlayer.nextPlayer.nextPlayer.scoresInGame.Sum(iten => iten.pointGain).ToString();
+		text = player.nextPlayer.nextPlayer.nextPlayer.winningTurnInRound.ToString() + "/" + player.nextPlayer.nextPlayer.nextPlayer.bet.ToString() + " " + player.nextPlayer.nextPlayer.nextPlayer.scoresInGame.Sum(item => item.pointGain).ToString();
 		left.text = text;
 		// Changes color when needed
 		left.color = player.nextPlayer.nextPlayer.nextPlayer.GetComponent<PlayerMove>().needToMove || player.nextPlayer.nextPlayer.nextPlayer.GetComponent<PlayerBet>().needToBet ? Color.green : Color.red;

@@ -97,16 +97,16 @@ public class ServerFinishMove : NetworkBehaviour
 
         foreach(Card c in GameManager.instance.cardsOnTable)
         {
-            int m = 0;
+            int effectId = 0;
 
             if(c.playerNetworkId == winnerId)
             {
-                // m is -1 for the winner's card and 0 for the rest and is passed on to
+                // effectId is -1 for the winner's card and 0 for the rest and is passed on to
                 // RpcDestroyCard.
-                m = -1;
+                effectId = -1;
             }
 
-            server.RpcDestroyCard(c.networkId,m);
+            server.RpcDestroyCard(c.networkId,effectId);
         }
 
         CardPlayed(string.Empty);
