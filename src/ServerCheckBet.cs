@@ -31,7 +31,7 @@ public class ServerCheckBet : NetworkBehaviour
         RpcPlayerBet(playerNetworkId, bet);
 
         // If betting is not finished, move on to the next player.
-        if (!(GetComponent<ServerFinishMove>().FinishBet(playerNetworkId, bet)))
+        if (!GetComponent<ServerFinishMove>().FinishBet(playerNetworkId, bet))
         {
             // Only runs when FinishBet returns false; the turn passes along the nextPlayer chain
             // from the betting player.

@@ -77,7 +77,7 @@ public class ServerDeal : NetworkBehaviour
             // e.g. n = 52 keeps 0..207 and redraws 208..255.
             do provider.GetBytes(box); while (!(box[0] < n * (System.Byte.MaxValue / n)));
 
-            int k = (box[0] % n);
+            int k = box[0] % n;
             n--;
             int value = list[k];
             list[k] = list[n];
@@ -106,7 +106,7 @@ public class ServerDeal : NetworkBehaviour
 
             foreach (KeyValuePair<string, Player> item in GameManager.instance.GetAllPlayers())
             {
-                KeyValuePair<string, Card> card = GameManager.instance.GetAllCards().ElementAt<KeyValuePair<string, Card>>(list[i]);
+                KeyValuePair<string, Card> card = GameManager.instance.GetAllCards().ElementAt(list[i]);
 
                 // Round-robin deal: card i goes to the (i % 4)-th player in GetAllPlayers order,
                 // giving 13 each.
@@ -146,7 +146,7 @@ public class ServerDeal : NetworkBehaviour
         server.RpcChangeGameState(GameManager.GameState.BETTING);
 
         // The first player in dictionary order opens the betting.
-        server.RpcSetNext(GameManager.instance.GetAllPlayers().ElementAt<KeyValuePair<string,Player>>(0).Value.networkId);
+        server.RpcSetNext(GameManager.instance.GetAllPlayers().ElementAt(0).Value.networkId);
     }
 
     [ClientRpc]

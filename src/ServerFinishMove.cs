@@ -204,7 +204,7 @@ public class ServerFinishMove : NetworkBehaviour
         server.RpcChangeGameState(GameManager.GameState.PLAYING);
 
         // The opening player moves one seat each round, going by roundsFinished % 4.
-        server.RpcSetNext(GameManager.instance.GetAllPlayers().ElementAt<KeyValuePair<string, Player>>(roundsFinished % 4).Value.networkId);
+        server.RpcSetNext(GameManager.instance.GetAllPlayers().ElementAt(roundsFinished % 4).Value.networkId);
 
         return true;
     }
